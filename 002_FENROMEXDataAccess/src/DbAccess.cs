@@ -13,6 +13,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.Common;
 using Oracle.ManagedDataAccess.Client;
+using FENROMEX.Util;
 
 namespace FENROMEX.DataAccess
 {
