@@ -1,0 +1,81 @@
+/*
+ * The caller's part of the FENROMEX data-access library: its entities, its context, its provider
+ * registration and its config (App.config). It creates a SQLite file, writes and reads through
+ * DbContextBase, and prints what came back.
+ */
+using System;
+using System.Data.Entity;
+using System.Data.Entity.Core.Common;
+using System.Data.SQLite;
+using System.Data.SQLite.EF6;
+using System.IO;
+using System.Linq;
+using FENROMEX.Contract;
+using FENROMEX.DAL;
+
+using (ShopContext db = new ShopContext())
+{
+    db.Database.ExecuteSqlCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "shop.sqlite.sql")));
+    Customer ann = db.Insert(new Customer { ID = "c1", Name = "Ann" });
+    db.Insert(new Customer { ID = "c2", Name = "Bob" });
+    for (int i = 1; i <= 5; i++)
+    {
+        db.Insert(new Order { ID = "o" + i, Amount = i * 10, CustomerID = i % 2 == 1 ? "c1" : "c2" });
+    }
+    db.Update(new Customer { ID = "c1", Name = "Ann Lee" });
+    db.Delete(new Order { ID = "o5" });
+    foreach (Order o in db.FindAll<Order>(o => o.Amount > 10, "Customer"))
+    {
+        Console.WriteLine("{0} {1} {2}", o.ID, o.Amount, o.Customer.Name);
+    }
+    PagedList<Order> page = db.FindAllByPage<Order, int>(null, o => o.Amount, 2, 1);
+    Console.WriteLine("page {0} of {1} orders: {2}", page.PageIndex, page.TotalItemCount, string.Join(", ", page.Select(o => o.ID)));
+}
+
+/// <summary>
+/// 客户
+/// </summary>
+public class Customer : Entity
+{
+    public string Name { get; set; }
+}
+
+/// <summary>
+/// 订单
+/// </summary>
+public class Order : Entity
+{
+    public int Amount { get; set; }
+    public string CustomerID { get; set; }
+    public Customer Customer { get; set; }
+}
+
+/// <summary>
+/// 示例的数据上下文，连接字符串为App.config中的Shop
+/// </summary>
+public class ShopContext : DbContextBase
+{
+    static ShopContext()
+    {
+        // The schema comes from shop.sqlite.sql; EF creates no tables.
+        Database.SetInitializer<ShopContext>(null);
+    }
+
+    public ShopContext() : base("Shop") { }
+
+    public DbSet<Customer> Customers { get; set; }
+    public DbSet<Order> Orders { get; set; }
+}
+
+/// <summary>
+/// 注册SQLite的ADO.NET工厂和EF6提供程序（EF6在.NET上由调用方注册）
+/// </summary>
+public class ShopConfiguration : DbConfiguration
+{
+    public ShopConfiguration()
+    {
+        SetProviderFactory("System.Data.SQLite", SQLiteFactory.Instance);
+        SetProviderFactory("System.Data.SQLite.EF6", SQLiteProviderFactory.Instance);
+        SetProviderServices("System.Data.SQLite", (DbProviderServices)SQLiteProviderFactory.Instance.GetService(typeof(DbProviderServices)));
+    }
+}
