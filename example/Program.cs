@@ -1,9 +1,12 @@
 /*
  * The caller's part of the FENROMEX data-access library: its entities, its context, its provider
  * registration and its config (App.config). It creates a SQLite file, writes and reads through
- * DbContextBase, and prints what came back.
+ * DbContextBase, then runs statements and a procedure through DataAccess on MariaDB (set up by
+ * shop.mariadb.sql), and prints what came back.
  */
 using System;
+using System.Data;
+using System.Data.Common;
 using System.Data.Entity;
 using System.Data.Entity.Core.Common;
 using System.Data.SQLite;
@@ -12,6 +15,8 @@ using System.IO;
 using System.Linq;
 using FENROMEX.Contract;
 using FENROMEX.DAL;
+using FENROMEX.DataAccess;
+using MySqlConnector;
 
 using (ShopContext db = new ShopContext())
 {
@@ -30,6 +35,20 @@ using (ShopContext db = new ShopContext())
     }
     PagedList<Order> page = db.FindAllByPage<Order, int>(null, o => o.Amount, 2, 1);
     Console.WriteLine("page {0} of {1} orders: {2}", page.PageIndex, page.TotalItemCount, string.Join(", ", page.Select(o => o.ID)));
+}
+
+// DataAccess finds its provider by the config entry's providerName.
+DbProviderFactories.RegisterFactory("MySqlConnector", MySqlConnectorFactory.Instance);
+DataAccess access = new DataAccess();
+access.ExecuteSql("DELETE FROM Accounts");
+access.ExecuteProc("AddAccount", new[] { access.CreateParameter("p_id", "a1"), access.CreateParameter("p_owner", "Ann"), access.CreateParameter("p_balance", 100, DbType.Int32) });
+access.ExecuteProc("AddAccount", new[] { access.CreateParameter("p_id", "a2"), access.CreateParameter("p_owner", "Bob"), access.CreateParameter("p_balance", 50, DbType.Int32) });
+Console.WriteLine("{0} accounts", access.ExecuteScalar("SELECT COUNT(*) FROM Accounts"));
+string[] account = access.ExecuteProcGetString("GetAccount", new[] { access.CreateParameter("p_id", "a2"), access.CreateParameter("p_owner"), access.CreateParameter("p_balance", DbType.Int32) });
+Console.WriteLine("a2: {0} {1}", account[0], account[1]);
+foreach (DataRow row in access.QuerySql("SELECT ID, Owner, Balance FROM Accounts ORDER BY ID").Rows)
+{
+    Console.WriteLine("{0} {1} {2}", row["ID"], row["Owner"], row["Balance"]);
 }
 
 /// <summary>
