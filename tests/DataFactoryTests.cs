@@ -64,7 +64,13 @@ namespace FENROMEX.Tests
         [Fact]
         public void DBAccess_BuildCommProcParameter_CopiesArgumentsOrConvertsGuid()
         {
-            DbParameterCheck(DBAccess.BuildCommProcParameter(new SqlConnection(), "@name", ParameterDirection.InputOutput, DbType.String, 20, "abc"));
+            var p = DBAccess.BuildCommProcParameter(new SqlConnection(), "@name", ParameterDirection.InputOutput, DbType.String, 20, "abc");
+            Assert.IsType<SqlParameter>(p);
+            Assert.Equal("@name", p.ParameterName);
+            Assert.Equal(20, p.Size);
+            Assert.Equal(DbType.String, p.DbType);
+            Assert.Equal(ParameterDirection.InputOutput, p.Direction);
+            Assert.Equal("abc", p.Value);
 
             OracleConnection oracle = new OracleConnection();
             Guid id = Guid.NewGuid();
@@ -79,16 +85,6 @@ namespace FENROMEX.Tests
             IDataParameter cursor = DBAccess.BuildOracleProcCursorParameter("p_cursor", ParameterDirection.Output);
             Assert.Equal(OracleDbType.RefCursor, Assert.IsType<OracleParameter>(cursor).OracleDbType);
             Assert.Equal(ParameterDirection.Output, cursor.Direction);
-        }
-
-        private static void DbParameterCheck(System.Data.Common.DbParameter p)
-        {
-            Assert.IsType<SqlParameter>(p);
-            Assert.Equal("@name", p.ParameterName);
-            Assert.Equal(20, p.Size);
-            Assert.Equal(DbType.String, p.DbType);
-            Assert.Equal(ParameterDirection.InputOutput, p.Direction);
-            Assert.Equal("abc", p.Value);
         }
     }
 }
