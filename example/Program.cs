@@ -21,7 +21,7 @@ using MySqlConnector;
 using (ShopContext db = new ShopContext())
 {
     db.Database.ExecuteSqlCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "shop.sqlite.sql")));
-    Customer ann = db.Insert(new Customer { ID = "c1", Name = "Ann" });
+    db.Insert(new Customer { ID = "c1", Name = "Ann" });
     db.Insert(new Customer { ID = "c2", Name = "Bob" });
     for (int i = 1; i <= 5; i++)
     {

@@ -25,18 +25,13 @@ namespace FENROMEX.Tests
             DbProviderFactories.RegisterFactory("MySqlConnector", MySqlConnectorFactory.Instance);
             access = new DataAccess();
             access.ExecuteSql("DELETE FROM Accounts");
-            AddAccount("a1", "Ann", 100);
-            AddAccount("a2", "Bob", 50);
+            access.ExecuteProc("AddAccount", Account("a1", "Ann", 100));
+            access.ExecuteProc("AddAccount", Account("a2", "Bob", 50));
         }
 
         private DbParameter[] Account(string id, string owner, int balance)
         {
             return new[] { access.CreateParameter("p_id", id), access.CreateParameter("p_owner", owner), access.CreateParameter("p_balance", balance, DbType.Int32) };
-        }
-
-        private void AddAccount(string id, string owner, int balance)
-        {
-            access.ExecuteProc("AddAccount", Account(id, owner, balance));
         }
 
         private long Count()
