@@ -82,6 +82,13 @@ namespace FENROMEX.Tests
             {
                 Assert.Null(db.Find<Order>("o5"));
                 Assert.Equal(4, db.FindAll<Order>().Count);
+                // c1 is tracked, so attaching the copy's graph fails and the tracked order is deleted
+                Assert.NotNull(db.Find<Customer>("c1"));
+                db.Delete(new Order { ID = "o1", Amount = 10, CustomerID = "c1", Customer = new Customer { ID = "c1", Name = "Ann" } });
+            }
+            using (ShopContext db = new ShopContext())
+            {
+                Assert.Null(db.Find<Order>("o1"));
             }
         }
 

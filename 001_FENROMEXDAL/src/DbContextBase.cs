@@ -97,6 +97,7 @@ namespace FENROMEX.DAL
                 var attachedEntity = this.Find<T>(entity.ID);
                 var attachedEntry = this.Entry(attachedEntity);
                 attachedEntry.CurrentValues.SetValues(entity);
+                attachedEntry.State = EntityState.Deleted;
             }
             if (autoSave)
             {
