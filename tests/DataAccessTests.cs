@@ -154,6 +154,10 @@ namespace FENROMEX.Tests
             DataTable table = access.QueryProc("ListAccounts", new[] { access.CreateParameter("p_min", 60, DbType.Int32) });
             Assert.Single(table.Rows);
             Assert.Equal("Ann", table.Rows[0]["Owner"]);
+
+            // A connection that fails to open shows its own error.
+            DataAccess wrongPassword = new DataAccess("Server=localhost;Database=fenromex;User ID=fenromex;Password=wrong", "MySqlConnector");
+            Assert.ThrowsAny<DbException>(() => wrongPassword.QueryProc("ListAccounts", new[] { access.CreateParameter("p_min", 0, DbType.Int32) }));
         }
 
         [Fact]

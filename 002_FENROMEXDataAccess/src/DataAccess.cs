@@ -354,11 +354,20 @@ namespace FENROMEX.DataAccess
         {
             // The connection is not put in a using block, because CloseConnection ties its
             // lifetime to the reader. Closing or disposing the returned reader closes the
-            // connection.
+            // connection; if the statement fails, the command and connection are disposed here.
             DbConnection conn = CreateConnection();
             DbCommand cmd = conn.CreateCommand();
             cmd.CommandText = sql;
-            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                cmd.Dispose();
+                conn.Dispose();
+                throw;
+            }
         }
 
         /// <summary>
@@ -446,12 +455,12 @@ namespace FENROMEX.DataAccess
 
             // The initial capacity assumes about half the parameters are outputs. This is only a
             // sizing hint, and the list grows as needed.
-            ArrayList rtnList = new ArrayList(parameters.Length / 2);
+            ArrayList rtnList = new ArrayList(parameters == null ? 0 : parameters.Length / 2);
 
             try
             {
                 cmd.ExecuteNonQuery();
-                foreach (DbParameter param in parameters)
+                foreach (DbParameter param in parameters ?? new DbParameter[0])
                 {
                     // Only Direction Output is collected, so InputOutput and ReturnValue
                     // parameters are skipped, and values keep the order of the parameters array.
@@ -524,7 +533,8 @@ namespace FENROMEX.DataAccess
         public DbDataReader ExecuteProcGetDataReader(string procName, DbParameter[] parameters)
         {
             // The command's own freshly opened connection goes to the reader through
-            // CloseConnection. The caller must close the reader to release that connection.
+            // CloseConnection. The caller must close the reader to release that connection; if
+            // the procedure fails, it is released here.
             DbCommand cmd = CreateCommand(procName, CommandType.StoredProcedure, parameters);
 
             DbDataReader cursor = null;
@@ -535,6 +545,8 @@ namespace FENROMEX.DataAccess
             }
             catch
             {
+                cmd.Connection.Dispose();
+                cmd.Dispose();
                 throw;
             }
 
@@ -568,8 +580,9 @@ namespace FENROMEX.DataAccess
             {
                 // The cleanup order is the connection, then the command, then the adapter, and it
                 // runs after both success and failure.
-                da.SelectCommand.Connection.Dispose();
-                da.SelectCommand.Dispose();
+                // SelectCommand is null when CreateCommand failed to open its connection.
+                da.SelectCommand?.Connection.Dispose();
+                da.SelectCommand?.Dispose();
                 da.Dispose();
             }
 
