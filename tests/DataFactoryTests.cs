@@ -74,8 +74,10 @@ namespace FENROMEX.Tests
 
             OracleConnection oracle = new OracleConnection();
             Guid id = Guid.NewGuid();
-            var guidParameter = DBAccess.BuildCommProcParameter(oracle, "p_id", ParameterDirection.Input, DbType.Guid, 0, id);
+            var guidParameter = DBAccess.BuildCommProcParameter(oracle, "p_id", ParameterDirection.InputOutput, DbType.Guid, 0, id);
             Assert.IsType<OracleParameter>(guidParameter);
+            Assert.Equal("p_id", guidParameter.ParameterName);
+            Assert.Equal(ParameterDirection.InputOutput, guidParameter.Direction);
             Assert.Equal(id.ToByteArray(), (byte[])guidParameter.Value);
             Assert.Equal(16, guidParameter.Size);
             Assert.Equal(DBNull.Value, DBAccess.BuildCommProcParameter(oracle, "p_id", ParameterDirection.Input, DbType.Guid, 0, null).Value);

@@ -135,9 +135,9 @@ namespace FENROMEX.DataAccess
             DataBaseType dbtype = ReturnDataType(connection);
             DataSet dsRet = new DataSet();
 
-            // The text is split at every ';', and each piece runs as its own command on the same
-            // connection and transaction. A ';' inside a string literal also splits.
-            string[] sqlquerys = sqlQuery.Split(';');
+            // The text is split at every ';', and each non-blank piece runs as its own command on
+            // the same connection and transaction. A ';' inside a string literal also splits.
+            string[] sqlquerys = sqlQuery.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 
             foreach (string sqlq in sqlquerys)
             {
@@ -152,7 +152,8 @@ namespace FENROMEX.DataAccess
 
 
                 // Items of the collection are added as plain objects, and each must be a parameter
-                // of the connection's provider type.
+                // of the connection's provider type. They are cleared after the fill, so that the
+                // next piece's command can take them.
                 if (dataParameterCollection != null)
                 {
                     foreach (object o in dataParameterCollection)
@@ -167,6 +168,7 @@ namespace FENROMEX.DataAccess
                 // Fill opens a closed connection for the fill and restores its state, and it puts
                 // the first result set into Tables[0].
                 adpt.Fill(ds);
+                cmd.Parameters.Clear();
 
                 // A single statement returns Fill's DataSet as it is, including any further result
                 // sets. With several statements, only Tables[0] of each is kept.
@@ -186,6 +188,8 @@ namespace FENROMEX.DataAccess
                         dt.ImportRow(dr);
                     }
 
+                    // Each table is named as Fill names its tables: Table, Table1, Table2, ...
+                    dt.TableName = "Table" + (dsRet.Tables.Count > 0 ? dsRet.Tables.Count.ToString() : String.Empty);
                     dsRet.Tables.Add(dt);
                 }
             }
@@ -470,6 +474,8 @@ namespace FENROMEX.DataAccess
                 // The cast to OracleParameter throws InvalidCastException when dbtype selects
                 // SqlClient, so this branch works only on an Oracle connection.
                 DbParameter oraGuidParameter = (DbParameter)((OracleParameter)DataFactory.CreateParameter(dbtype));
+                oraGuidParameter.ParameterName = parameterName;
+                oraGuidParameter.Direction = direction;
                 oraGuidParameter.Value = oValue;
                 oraGuidParameter.Size = 16;
                 return oraGuidParameter;
@@ -593,12 +599,20 @@ namespace FENROMEX.DataAccess
             {
                 cmd = CreateQueryCommand(storedProcName, connection, null, parameters);
             }
-            // ExecuteReader runs before the parameters are cleared. The caller's array still holds
-            // the parameter objects, and with SqlClient their output values are filled only once
-            // the reader is closed.
+            // With SqlClient, output values are written to the parameters only once the reader is
+            // closed, and only to those still on the command.
             IDataReader returnReader = cmd.ExecuteReader();
-            // Clearing lets the same parameter objects be added to another command afterwards.
-            cmd.Parameters.Clear();
+            // Clearing lets the same parameter objects be added to another command afterwards; it
+            // is done only when all of them are inputs, so that output values still arrive.
+            bool inputsOnly = true;
+            foreach (IDataParameter p in cmd.Parameters)
+            {
+                inputsOnly = inputsOnly && p.Direction == ParameterDirection.Input;
+            }
+            if (inputsOnly)
+            {
+                cmd.Parameters.Clear();
+            }
             return returnReader;
         }
 
