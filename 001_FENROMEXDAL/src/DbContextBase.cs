@@ -128,9 +128,9 @@ namespace FENROMEX.DAL
 
         public List<T> FindAll<T>(Expression<Func<T, bool>> conditions = null, string include = null) where T : Entity
         {
-            IQueryable<T> querable;
+            IQueryable<T> queryable;
             // A null conditions argument reads the whole set.
-            querable = conditions == null ? this.Set<T>() : this.Set<T>().Where(conditions);
+            queryable = conditions == null ? this.Set<T>() : this.Set<T>().Where(conditions);
             if (include != null)
             {
                 // "Orders,Customer" gives two Include calls; empty segments, as in
@@ -138,47 +138,47 @@ namespace FENROMEX.DAL
                 string[] includes = include.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string propertyText in includes)
                 {
-                    querable = querable.Include(propertyText);
+                    queryable = queryable.Include(propertyText);
                 }
             }
-            return querable.ToList();
+            return queryable.ToList();
         }
 
         public T First<T>(Expression<Func<T, bool>> conditions = null, string include = null) where T : Entity
         {
-            IQueryable<T> querable;
-            querable = conditions == null ? this.Set<T>() : this.Set<T>().Where(conditions);
+            IQueryable<T> queryable;
+            queryable = conditions == null ? this.Set<T>() : this.Set<T>().Where(conditions);
             if (include != null)
             {
                 string[] includes = include.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string propertyText in includes)
                 {
-                    querable = querable.Include(propertyText);
+                    queryable = queryable.Include(propertyText);
                 }
             }
             // Count runs one query and First runs another; when nothing matches, the method
             // returns null rather than throwing.
-            if (querable.Count() > 0)
-                return querable.First();
+            if (queryable.Count() > 0)
+                return queryable.First();
             return null;
         }
 
 
         public PagedList<T> FindAllByPage<T, S>(Expression<Func<T, bool>> conditions, Expression<Func<T, S>> orderBy, int pageSize, int pageIndex, string include = null) where T : Entity
         {
-            IQueryable<T> querable;
-            querable = conditions == null ? this.Set<T>() : this.Set<T>().Where(conditions);
+            IQueryable<T> queryable;
+            queryable = conditions == null ? this.Set<T>() : this.Set<T>().Where(conditions);
             if (include != null)
             {
                 string[] includes = include.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string propertyText in includes)
                 {
-                    querable = querable.Include(propertyText);
+                    queryable = queryable.Include(propertyText);
                 }
             }
             // A given key sorts the results in descending order of that key.
             if (orderBy != null)
-                querable = querable.OrderByDescending(orderBy);
+                queryable = queryable.OrderByDescending(orderBy);
             else
             {
                 // Without a key, this builds the lambda x => x.ID from Entity's ID getter and
@@ -187,12 +187,12 @@ namespace FENROMEX.DAL
                 var method = typeof(Entity).GetMethod("get_ID", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { }, null);
                 var x = Expression.Parameter(typeof(T), "x");
                 var e = Expression.Property(x, method);
-                var xor = Expression.Lambda<Func<T, string>>(e, x);
-                querable = querable.OrderBy(xor);
+                var orderByID = Expression.Lambda<Func<T, string>>(e, x);
+                queryable = queryable.OrderBy(orderByID);
 
             }
             // Sorting is applied before paging, so each page is cut from a fixed order.
-            return querable.ToPagedList(pageIndex, pageSize);
+            return queryable.ToPagedList(pageIndex, pageSize);
         }
 
         public override int SaveChanges()

@@ -56,11 +56,11 @@ namespace FENROMEX.DataAccess
             // The default constructor passes an empty string as the name, and the lookup result
             // decides the settings. The result must hold exactly two strings: index 0 is the
             // connection string and index 1 is the provider invariant name.
-            string[] connentInfo = ConfigHelper.GetConnection(dataSourceName);
-            if (connentInfo.Length == 2)
+            string[] connectionInfo = ConfigHelper.GetConnection(dataSourceName);
+            if (connectionInfo.Length == 2)
             {
-                ConnectionString = connentInfo[0];
-                ProviderString = connentInfo[1];
+                ConnectionString = connectionInfo[0];
+                ProviderString = connectionInfo[1];
                 // GetFactory resolves the invariant name against the registered
                 // DbProviderFactories entries and throws if the name is unknown. The factory then
                 // supplies every connection, adapter and parameter this instance makes.

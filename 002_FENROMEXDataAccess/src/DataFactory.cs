@@ -202,20 +202,20 @@ namespace FENROMEX.DataAccess
         {
             // The parameter comes back with no name, type, direction or value set, and callers
             // fill those in.
-            IDataParameter dbType = null;
+            IDataParameter dbParameter = null;
             switch (dbtype)
             {
                 case DataBaseType.SQLServer:
-                    dbType = new SqlParameter();
+                    dbParameter = new SqlParameter();
                     break;
                 case DataBaseType.Oracle:
-                    dbType = new OracleParameter();
+                    dbParameter = new OracleParameter();
                     break;
                 default:
-                    dbType = new OracleParameter();
+                    dbParameter = new OracleParameter();
                     break;
             }
-            return dbType;
+            return dbParameter;
         }
 
     }

@@ -444,7 +444,7 @@ namespace FENROMEX.DataAccess
             // value must be a boxed Guid, or the unbox throws InvalidCastException.
             if (value is DBNull || value == null)
             {
-                return (object)DBNull.Value;
+                return DBNull.Value;
             }
 
             Guid newValue = (Guid)value;
@@ -473,7 +473,7 @@ namespace FENROMEX.DataAccess
                 object oValue = ConvertGuidToByteArray(value);
                 // The cast to OracleParameter throws InvalidCastException when dbtype selects
                 // SqlClient, so this branch works only on an Oracle connection.
-                DbParameter oraGuidParameter = (DbParameter)((OracleParameter)DataFactory.CreateParameter(dbtype));
+                DbParameter oraGuidParameter = (OracleParameter)DataFactory.CreateParameter(dbtype);
                 oraGuidParameter.ParameterName = parameterName;
                 oraGuidParameter.Direction = direction;
                 oraGuidParameter.Value = oValue;
@@ -548,7 +548,7 @@ namespace FENROMEX.DataAccess
         {
             DataSet ds = new DataSet();
             DataBaseType dbtype = ReturnDataType(connection);
-            IDataAdapter dataAdapter = DataFactory.CreateAdapter(connection.CreateCommand(), dbtype);
+            IDataAdapter dataAdapter;
 
             if (transaction != null)
             {
